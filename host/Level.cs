@@ -42,8 +42,11 @@ namespace Host
             box = Prefab(Obj("Box"), go =>
             {
                 Box(go, Vector3.one);
-                Add<Box>(go, ("brokenProp", broken), ("heightSpawn", 0.5f),
-                    ("itemPool", new List<DropAux> { new DropAux(10, heal), new DropAux(30, blastAmmo) }));
+                // Configured as the spawner tools do: height of the loot, then the loot and its weight.
+                var crate = Add<Box>(go, ("brokenProp", broken));
+                crate.SetAttributes(0.5f);
+                crate.AddItem(10, heal);
+                crate.AddItem(30, blastAmmo);
             });
 
             var arrow = Prefab(Obj("Arrow"), go =>
@@ -95,7 +98,7 @@ namespace Host
         static void Pickup<T>(GameObject go, params (string, object)[] fields) where T : Item
         {
             Box(go, new Vector3(0.6f, 0.6f, 0.6f), default, trigger: true);
-            go.AddComponent<Animator>();
+            go.AddComponent<Animator>().floatClips["RotationSpeed"] = Clip("Rotate", 1);
             Add<T>(go, fields);
         }
 
@@ -236,7 +239,7 @@ namespace Host
             door.AddComponent<Door>().identifier = "door-1";
             var doorSwitch = Obj("DoorSwitch", null, new Vector3(-5, 0, 0));
             Box(doorSwitch, new Vector3(1, 0.2f, 1), new Vector3(0, 0.1f, 0), trigger: true);
-            Legacy(doorSwitch, "DoorSwitch");
+            Legacy(doorSwitch, "DoorSwitch").AddClip(new AnimationClip("DoorSwitchReverse", 1), "DoorSwitchReverse");
             Audio(doorSwitch, "DoorSwitch");
             doorSwitch.AddComponent<DoorSwitch>().doors.Add(door);
             var lava = Obj("Lava", null, new Vector3(-12, 0, 0));

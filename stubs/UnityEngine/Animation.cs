@@ -119,17 +119,27 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The legacy animation component: it records what it played.</summary>
+    /// <summary>The legacy animation component: it plays its default clip or one of its clips by
+    /// name, and records what it played.</summary>
     public class Animation : Behaviour
     {
         public AnimationClip clip;
+        public List<AnimationClip> clips = new List<AnimationClip>();
         [NonSerialized] public string lastPlayed;
         [NonSerialized] public int playCount;
+
+        public void AddClip(AnimationClip clip, string newName) =>
+            clips.Add(clip.name == newName ? clip : new AnimationClip(newName, clip.length, clip.events.ToArray()));
 
         public bool Play() => Play(clip != null ? clip.name : "");
 
         public bool Play(string animation)
         {
+            if (clip?.name != animation && !clips.Exists(c => c.name == animation))
+            {
+                Debug.Log($"The animation state {animation} could not be played because it couldn't be found!");
+                return false;
+            }
             lastPlayed = animation;
             playCount++;
             return true;

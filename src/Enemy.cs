@@ -83,6 +83,8 @@ public class Enemy : MonoBehaviour, IEnemyDamage
         audioManager = GameObject.FindObjectOfType<AudioManager>();
     }
 
+    private static int frameSeen = -1;
+
     protected bool PlayerDetection()
     {
         // Only the Player layer is queried, and the tag check below narrows further to the Player
@@ -97,6 +99,7 @@ public class Enemy : MonoBehaviour, IEnemyDamage
                 {
                     wasChasing = true;
                     target.GetComponent<Character>().inCombat = true;
+                    frameSeen = Time.frameCount;
                     
                     return true;
                 }
@@ -105,9 +108,9 @@ public class Enemy : MonoBehaviour, IEnemyDamage
         }
         else
         {
-            // Any enemy that sees no player clears the player's combat flag, even if another enemy
-            // still detects them.
-            if(target.GetComponent<Character>().inCombat)
+            // An enemy that sees no player clears the player's combat flag unless another enemy
+            // detected them in this physics step.
+            if(target.GetComponent<Character>().inCombat && frameSeen != Time.frameCount)
                 target.GetComponent<Character>().inCombat = false;
         }
 

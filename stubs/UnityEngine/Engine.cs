@@ -398,6 +398,7 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++) array.SetValue(CopyValue(a.GetValue(i), map), i);
                     return array;
                 case UnityEventBase e: return e.Copy(map);
+                case IDictionary _: return value; // an animator's clips: the controller asset, kept as a reference
             }
             var type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))

@@ -398,6 +398,10 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++) array.SetValue(CopyValue(a.GetValue(i), map), i);
                     return array;
                 case UnityEventBase e: return e.Copy(map);
+                case IDictionary d:
+                    var dictionary = (IDictionary)Activator.CreateInstance(d.GetType());
+                    foreach (DictionaryEntry entry in d) dictionary.Add(entry.Key, CopyValue(entry.Value, map));
+                    return dictionary;
             }
             var type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))

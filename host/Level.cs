@@ -116,6 +116,7 @@ namespace Host
             animator.triggerClips["attack"] = attack;
             animator.triggerClips["Hurt"] = Clip("Hurt", 0.3f);
             animator.floatClips["speed"] = Clip("Walk", 0.6f, (0.3f, "PlayEnemyFootstepsSFX", null));
+            animator.boolClips["dead"] = Clip("Death", 1);
             Obj("Ragdoll", go.transform, new Vector3(0, 1, 0)).AddComponent<Rigidbody>();
             var canvas = Obj("HealthBar", go.transform, new Vector3(0, 2.4f, 0));
             canvas.AddComponent<CanvasEnemy>();
@@ -287,6 +288,7 @@ namespace Host
             animator.floatClips["MoveRight"] = run;
             animator.triggerClips["Attack"] = Clip("Attack", 0.25f, (0.05f, "EnableHitBox", 0), (0.2f, "DisableHitBox", 0));
             foreach (var t in new[] { "Dash", "Hurt", "Skill1", "Skill2" }) animator.triggerClips[t] = Clip(t, 0.3f);
+            foreach (var b in new[] { "Sleep", "Stun", "Death", "Victory" }) animator.boolClips[b] = Clip(b, 1);
             var hitBoxes = new Collider[2];
             for (int i = 0; i < 2; i++)
             {

@@ -35,7 +35,8 @@ namespace Host
         {
             var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
-            string arg = words.Length > 1 ? words[1] : null;
+            // Names may hold spaces: the name is all the words between the command and the value.
+            string arg = words.Length > 1 ? string.Join(' ', words.Skip(1).Take(words[0] == "set" || words[0] == "hold" ? words.Length - 2 : words.Length - 1)) : null;
             switch (words[0])
             {
                 case "wait" when arg != null:
@@ -46,8 +47,8 @@ namespace Host
                     else if (Enum.TryParse<KeyCode>(arg, out var key)) Input.PressKey(key);
                     else return $"unknown button or key: {arg}\n";
                     return "";
-                case "hold" when words.Length == 3:
-                    Input.SetAxis(arg, float.Parse(words[2], CultureInfo.InvariantCulture));
+                case "hold" when words.Length >= 3:
+                    Input.SetAxis(arg, float.Parse(words[^1], CultureInfo.InvariantCulture));
                     return "";
                 case "click" when arg != null:
                     var button = Find(arg)?.GetComponent<Button>();
@@ -56,12 +57,12 @@ namespace Host
                     button.onClick.Invoke();
                     Engine.Frame();
                     return "";
-                case "set" when words.Length == 3:
+                case "set" when words.Length >= 3:
                     var target = Find(arg);
                     if (target?.GetComponent<Slider>() is Slider slider)
-                        slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                        slider.value = float.Parse(words[^1], CultureInfo.InvariantCulture);
                     else if (target?.GetComponent<Dropdown>() is Dropdown drop)
-                        drop.value = int.Parse(words[2]);
+                        drop.value = int.Parse(words[^1]);
                     else return $"no active slider or dropdown {arg}\n";
                     Engine.Frame();
                     return "";

@@ -41,6 +41,8 @@ namespace UnityEngine
         public AnimationClip entryClip;
         public Dictionary<string, AnimationClip> triggerClips = new Dictionary<string, AnimationClip>();
         public Dictionary<string, AnimationClip> floatClips = new Dictionary<string, AnimationClip>();
+        /// <summary>Clips looped while a bool parameter is true, ahead of the float ones.</summary>
+        public Dictionary<string, AnimationClip> boolClips = new Dictionary<string, AnimationClip>();
 
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] readonly HashSet<string> triggers = new HashSet<string>();
@@ -88,7 +90,7 @@ namespace UnityEngine
             }
             if (current == null || looping)
             {
-                var loop = floatClips.FirstOrDefault(p => GetFloat(p.Key) != 0).Value;
+                var loop = boolClips.FirstOrDefault(p => GetBool(p.Key)).Value ?? floatClips.FirstOrDefault(p => GetFloat(p.Key) != 0).Value;
                 if (loop == null) current = null;
                 else if (current != loop) Play(loop, true);
             }

@@ -377,7 +377,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.GetCustomAttribute<NonSerializedAttribute>() != null || f.IsInitOnly) continue;
                     if (!IsEngineType(t) && ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || typeof(Delegate).IsAssignableFrom(f.FieldType)))
                         continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));

@@ -72,7 +72,7 @@ namespace Host
                     gem.AddComponent<MeshRenderer>().sharedMaterials = new[] { material };
                     Set(go.GetComponent<EnemyMagician>(), "StaffGem", gem);
                 });
-            // The boss's minions: warriors whose sword carries SwordEnemy.
+            // The boss's minions: warriors whose sword carries SwordEnemy, shooters and magicians.
             minion = Prefab(Enemy<EnemyWarrior>("Minion", 50, 5, 1.2f, 12, Attack(("SetSwordCollider", 1), ("SetSwordCollider", 0), ("SetFalseAttack", null))),
                 go => Sword(go, false));
             boss = Prefab(Boss(), go => { });
@@ -189,7 +189,7 @@ namespace Host
             var damageBar = Image("BossDamageBar", bars.transform);
             var healthBar = Image("BossHealth", bars.transform);
             var enemyBoss = Add<EnemyBoss>(go, ("distanceRespawn", 3f), ("BoxPrefab", box), ("AttackStomp", stomp), ("RightFoot", foot),
-                ("RockPrefab", rock), ("SmokeParticles", smoke), ("MinionsPrefabs", new List<GameObject> { minion }),
+                ("RockPrefab", rock), ("SmokeParticles", smoke), ("MinionsPrefabs", new List<GameObject> { minion, shooter, magician }),
                 ("colliderSpawning", spawning), ("mainCollider", main), ("colliderMouth", mouthCollider), ("colliderSmashHands", handsCollider),
                 ("healthBar", healthBar), ("damageBar", damageBar));
             int[] weights = { 40, 35, 25, 30, 30 };

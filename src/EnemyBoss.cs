@@ -87,6 +87,7 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
         bossAgent = GetComponent<NavMeshAgent>();
         bossAnimator = GetComponent<Animator>();
+        StartCoroutine(WaitDistance());
     }
 
     private void FixedUpdate()

@@ -406,7 +406,8 @@ namespace UnityEngine
                 foreach (var item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
-            if (type.GetCustomAttribute<SerializableAttribute>() != null && !IsEngineType(type))
+            // Framework types other than List (the animator's clip tables, an asset) are kept.
+            if (type.GetCustomAttribute<SerializableAttribute>() != null && !IsEngineType(type) && type.Assembly != typeof(object).Assembly)
             {
                 var copy = RuntimeHelpers.GetUninitializedObject(type);
                 CopyFields(value, copy, map);

@@ -43,6 +43,7 @@ namespace UnityEngine
             SceneManager.Reset();
             AudioListener.volume = 1;
             Cursor.visible = true;
+            Application.quit = false;
         }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
@@ -407,8 +408,7 @@ namespace UnityEngine
                 foreach (var item in (IList)value) list.Add(CopyValue(item, map));
                 return list;
             }
-            // Framework types other than List (the animator's clip tables, an asset) are kept.
-            if (type.GetCustomAttribute<SerializableAttribute>() != null && !IsEngineType(type) && type.Assembly != typeof(object).Assembly)
+            if (type.GetCustomAttribute<SerializableAttribute>() != null && !IsEngineType(type))
             {
                 var copy = RuntimeHelpers.GetUninitializedObject(type);
                 CopyFields(value, copy, map);

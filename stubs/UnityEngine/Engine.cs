@@ -76,11 +76,11 @@ namespace UnityEngine
                 Physics.Step(FrameTime);
             }
             CallAll("Update");
-            foreach (var a in FindComponents<Animator>().ToList()) a.Tick(Time.deltaTime);
+            foreach (var a in FindComponents<Animator>()) a.Tick(Time.deltaTime);
             TickCoroutines();
             CallAll("LateUpdate");
-            foreach (var a in FindComponents<AudioSource>().ToList()) a.Tick();
-            foreach (var i in FindComponents<UI.Image>().ToList()) i.Tick();
+            foreach (var a in FindComponents<AudioSource>()) a.Tick();
+            foreach (var i in FindComponents<UI.Image>()) i.Tick();
             ProcessDestroys();
             inFrame = false;
             if (asyncLoad != null) asyncLoad.Tick();
@@ -108,7 +108,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => objects.ToList();
 
-        internal static IEnumerable<T> FindComponents<T>() =>
+        internal static List<T> FindComponents<T>() =>
             objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void ComponentAdded(Component c)

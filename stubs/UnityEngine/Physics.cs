@@ -98,9 +98,9 @@ namespace UnityEngine
         /// <summary>Moves bodies and agents, then sends the messages of overlaps that began or ended.</summary>
         internal static void Step(float dt)
         {
-            foreach (var rb in Engine.FindComponents<Rigidbody>().ToList())
+            foreach (var rb in Engine.FindComponents<Rigidbody>())
                 if (!rb.isKinematic && rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * dt;
-            foreach (var agent in Engine.FindComponents<AI.NavMeshAgent>().ToList()) agent.Step(dt);
+            foreach (var agent in Engine.FindComponents<AI.NavMeshAgent>()) agent.Step(dt);
 
             var colliders = LiveColliders();
             var now = new HashSet<(Collider, Collider)>();

@@ -430,12 +430,15 @@ namespace UnityEngine
 
         internal static void RequestScene(string name)
         {
-            if (!scenes.ContainsKey(name)) throw new ArgumentException($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+            CheckScene(name);
             if (inFrame) pendingScene = name;
             else LoadSceneNow(name);
         }
 
-        internal static bool HasScene(string name) => scenes.ContainsKey(name);
+        internal static void CheckScene(string name)
+        {
+            if (!scenes.ContainsKey(name)) throw new ArgumentException($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+        }
 
         internal static void LoadSceneNow(string name)
         {

@@ -27,7 +27,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            if (!Engine.HasScene(sceneName)) throw new ArgumentException($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings");
+            Engine.CheckScene(sceneName);
             return Engine.asyncLoad = new AsyncOperation(sceneName);
         }
 

@@ -65,19 +65,20 @@ public class Box : MonoBehaviour
     {
 
         setAuxList();
-        // Weighted roll: weights 10 and 30 give number in 0..40; 0..10 picks the first, 11..40 the
+        // Weighted roll: weights 10 and 30 give number in 0..39; 0..9 picks the first, 10..39 the
         // second.
         var percentageSum = auxItemPool.Sum(Item => Item.dropPercentage);
         var max = 0;
-        // int Range excludes the maximum, so +1 makes percentageSum itself reachable.
-        int number = Random.Range(0, (int)(percentageSum + 1));
+        // int Range excludes the maximum, so each item gets as many numbers as its weight.
+        int number = Random.Range(0, (int)percentageSum);
         for (int i = 0; i < auxItemPool.Count; i++)
         {
             max += auxItemPool[i].dropPercentage;
-            if(number <= max)
+            if(number < max)
                 return auxItemPool[i].item;
         }
-        // Reached only when the pool is empty, since the last cumulative total equals the sum.
+        // Reached only when the pool is empty or every weight is zero, since the last cumulative
+        // total equals the sum.
         return null;
     }
 

@@ -24,6 +24,7 @@ public class Character : MonoBehaviour
     private float timeToSleep = 10f; // Time the character needs to activate sleep animation
     private float idleTime; // Time the character spends without moving
     private bool hurted; // Let's us know if we Coroutine that handles Stun State is executing
+    private bool levelCompleted; // Once the level is completed the character takes no more actions
     [HideInInspector] public bool canSave = true; // Used to prevent saves when it's the last level
     // Attack variables
     [Header("Attack Settings")]
@@ -978,10 +979,10 @@ public class Character : MonoBehaviour
         // Animation of the character standby
         animator.SetBool("Stun", false);
 
+        canStun = true;
+
         // The player can do any ( move, rotate, dash, attack, skill ) back after recovering
         SetFullStates();
-
-        canStun = true;
     }
     #endregion
 
@@ -1060,11 +1061,11 @@ public class Character : MonoBehaviour
         // The stagger lasts half a second and also ends any combo or dash, which check hurted.
         yield return new WaitForSeconds(0.5f);
 
-        // Make the states go back to normal
-        SetFullStates();
-
         // Make bool hurted = false
         hurted = false;
+
+        // Make the states go back to normal
+        SetFullStates();
     }
 
     private IEnumerator CoHealthBarHealLerp()
@@ -1144,6 +1145,8 @@ public class Character : MonoBehaviour
 
     private IEnumerator CoLevelCompleted()
     {
+        levelCompleted = true;
+
         // Remove character states
         states -= Move;
         states -= Rotate;
@@ -1178,8 +1181,8 @@ public class Character : MonoBehaviour
     #region Gameplay functions
     private void PauseGame()
     {
-        // When key Escape is pressed...
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // When key Escape is pressed while alive (the game over menu keeps the game paused)...
+        if (Input.GetKeyDown(KeyCode.Escape) && health > 0)
         {
             // If Time.timeScale goes back to 1 basically character is able to do its actions...
             if (Time.timeScale == 1)
@@ -1234,6 +1237,13 @@ public class Character : MonoBehaviour
 
     private void SetFullStates()
     {
+        // Nothing comes back while hurt, stunned, dead or after the level is completed; the hurt
+        // and stun coroutines call this again when they end
+        if (hurted || !canStun || health <= 0 || levelCompleted)
+        {
+            return;
+        }
+
         // ...And the character will be able to do every action it has
         states = null;
         states += Move;

@@ -8,6 +8,7 @@ public class Credits : MonoBehaviour
     private GameManager gameManager;
     private GameObject creditsPanel;
     private Vector3 initialPosition;
+    private bool closing;
     void Start()
     {
         Cursor.visible = false;
@@ -29,10 +30,10 @@ public class Credits : MonoBehaviour
             // speed is a distance per frame, not per second, so scroll pace depends on frame rate.
             transform.position = Vector3.MoveTowards(transform.position, creditsPanel.transform.position, speed);
         }
-        else
+        else if (!closing)
         {
-            // Runs every frame after arrival, starting a new coroutine each time until the scene
-            // changes.
+            // Starts the close once, on arrival.
+            closing = true;
             StartCoroutine(CloseCreditsCo(timeToClose));
         }
 

@@ -60,6 +60,7 @@ public class Enemy : MonoBehaviour, IEnemyDamage
     public string identifier = System.Guid.NewGuid().ToString();
 
     protected IEnumerator interruptAttackRoutine;
+    private IEnumerator damageBarRoutine;
     protected AudioManager audioManager;
     protected bool isAttacking;
 
@@ -165,9 +166,9 @@ public class Enemy : MonoBehaviour, IEnemyDamage
         }
         else
         {
-            // Slerps toward the full 3D direction, so the enemy can tilt when the target is higher
-            // or lower.
-            transform.forward = Vector3.Slerp(transform.forward, direction, speedTurn * Time.fixedDeltaTime);
+            // Slerps toward the horizontal direction, the same one the check above measures, so a
+            // target higher or lower does not tilt the enemy.
+            transform.forward = Vector3.Slerp(transform.forward, directionPlane, speedTurn * Time.fixedDeltaTime);
 
             return false;
         }
@@ -253,7 +254,15 @@ public class Enemy : MonoBehaviour, IEnemyDamage
         // Life may drop below zero here; the subclass state check handles death on its next step.
         healthBar.fillAmount = life / maxLife;
 
-        StartCoroutine(CoHealthBarDamageLerp());
+        // Only one drain runs at a time; a new hit goes on from the bar's current fill.
+        if (damageBarRoutine != null)
+        {
+            StopCoroutine(damageBarRoutine);
+        }
+
+        damageBarRoutine = CoHealthBarDamageLerp();
+
+        StartCoroutine(damageBarRoutine);
 
         // Only one freeze runs at a time; a new hit restarts the full freeze duration.
         if (interruptAttackRoutine != null)
@@ -303,9 +312,8 @@ public class Enemy : MonoBehaviour, IEnemyDamage
         // life fraction.
         while (damageBar.fillAmount > life / maxLife)
         {
-            // Uses the fixed time step inside a per-frame coroutine, so the drain rate depends on
-            // frame rate.
-            damageBar.fillAmount -= speedDamageBar * Time.fixedDeltaTime;
+            // Uses the frame's time step, as the coroutine resumes once a frame.
+            damageBar.fillAmount -= speedDamageBar * Time.deltaTime;
 
             yield return null;
         }

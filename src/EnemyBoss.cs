@@ -70,6 +70,7 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
     public List<Attacks> attacksEvent = new List<Attacks>();
     private UnityEvent attack;
     private bool isAttacking;
+    private IEnumerator damageBarRoutine;
 
     private float radiusAttack;
     private bool isDead;
@@ -421,12 +422,13 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
         Vector3 spawnPosition = navMeshHit.position;
         float distanceBossPoint = Vector3.Distance(transform.position, navMeshHit.position);
-        // If the point is within one minion diameter of the boss, it is pushed diagonally on X and
-        // Z by that diameter so the minion does not spawn inside the boss.
+        // If the point is within one minion diameter of the boss, it is pushed away from the boss on
+        // X and Z by that diameter so the minion does not spawn inside the boss.
         float minimoDistancia = (MinionsPrefabs[indexMinion].GetComponent<CapsuleCollider>().radius * 2);
         if ( distanceBossPoint <= minimoDistancia +.1f)
         {
-            spawnPosition = new Vector3(spawnPosition.x+minimoDistancia, spawnPosition.y, spawnPosition.z+minimoDistancia);
+            Vector3 away = new Vector3(spawnPosition.x - transform.position.x, 0, spawnPosition.z - transform.position.z).normalized;
+            spawnPosition = spawnPosition + away * minimoDistancia;
         }
         return spawnPosition;
     }
@@ -475,7 +477,15 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
         healthBar.fillAmount = life / maxLife;
 
-        StartCoroutine(CoHealthBarDamageLerp());
+        // Only one drain runs at a time; a new hit goes on from the bar's current fill.
+        if (damageBarRoutine != null)
+        {
+            StopCoroutine(damageBarRoutine);
+        }
+
+        damageBarRoutine = CoHealthBarDamageLerp();
+
+        StartCoroutine(damageBarRoutine);
 
     }
 
@@ -529,7 +539,7 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
         while (damageBar.fillAmount > life / maxLife)
         {
-            damageBar.fillAmount -= speedDamageBar * Time.fixedDeltaTime;
+            damageBar.fillAmount -= speedDamageBar * Time.deltaTime;
 
             yield return null;
         }
@@ -571,7 +581,7 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
         while (Vector3.Angle(this.transform.forward, directionPlane) >= angleOffset)
         {
 
-            this.transform.forward = Vector3.Slerp(this.transform.forward, directionPlane, speedTurn * Time.fixedDeltaTime);
+            this.transform.forward = Vector3.Slerp(this.transform.forward, directionPlane, speedTurn * Time.deltaTime);
 
             yield return null;
         }

@@ -34,7 +34,7 @@ public class LoadScene : MonoBehaviour
         while(!asyncOperation.isDone)
         {
             // Dividing by 0.9 rescales Unity's held progress, so 0.9 fills the bar to 1.
-            fillBar.fillAmount = Mathf.Lerp(fillBar.fillAmount, asyncOperation.progress, waitingTime * Time.deltaTime) / 0.9f;
+            fillBar.fillAmount = Mathf.Lerp(fillBar.fillAmount, asyncOperation.progress / 0.9f, waitingTime * Time.deltaTime);
             // Tolerance of 0.1 treats 0.9 to 1.1 fill as loaded.
             if(Approximately(fillBar.fillAmount, 1, 0.1f))
             {

@@ -136,10 +136,10 @@ public class Spawner : MonoBehaviour
         if (other.tag == "Player")
         {
             Debug.Log("Entramos en el collider");
-            thingsCanDo += QuantitySpawnMethod;
-            // This flag keeps the timer and time check from being added again on each entry.
+            // This flag keeps the checks and the timer from being added again on each entry.
             if (canSusbcribe)
             {
+                thingsCanDo += QuantitySpawnMethod;
                 thingsCanDo += SpawnTimeMethod;
                 thingsCanDo += CalcTime;
                 canSusbcribe = false;

@@ -144,6 +144,30 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ReenteringACountOnlySpawnerKeepsOneBatchPerCooldown()
+    {
+        Play.StartLevel();
+        var spawner = Play.Get<Spawner>("Spawner");
+        spawner.setAttributes("spawner-1", 0, 6, 3, 2, 3);
+        foreach (var z in new[] { -12f, 0f, -12f })
+        {
+            Play.Teleport("Player", new Vector3(0, 0, z));
+            Play.Run("wait 0.1");
+        }
+        Play.Run("wait 0.5");
+        Assert.Equal(2, Play.Field<int>(spawner, "spawned"));
+    }
+
+    [Fact]
+    public void ShooterFacesAPlayerStandingHigherAndShoots()
+    {
+        Play.StartLevel();
+        Play.Teleport("Player", new Vector3(14, 2, 10));
+        Assert.NotNull(WaitFor("Arrow(Clone)"));
+        Assert.True(Play.Object("Shooter").transform.forward.y == 0);
+    }
+
+    [Fact]
     public void ShooterShootsOnlyInRangeWithLineOfSight()
     {
         Play.StartLevel();

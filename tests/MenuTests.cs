@@ -62,7 +62,10 @@ public class MenuTests
         Assert.True(Play.Get<Image>("FillBar").fillAmount < 0.5f);
         Assert.DoesNotContain("Press any key", Play.Run("show AnyKeyText"));
         Play.Run("wait 1.5");
-        Assert.Equal(1f, Play.Get<Image>("FillBar").fillAmount);
+        Assert.InRange(Play.Get<Image>("FillBar").fillAmount, 0.3f, 0.8f); // it eases toward full, no faster
+        Assert.DoesNotContain("Press any key", Play.Run("show AnyKeyText"));
+        Play.Run("wait 3.5");
+        Assert.True(Play.Get<Image>("FillBar").fillAmount >= 0.9f);
         Assert.Contains("Press any key to continue", Play.Run("show AnyKeyText"));
         Assert.Equal("Loading", Scene);
 

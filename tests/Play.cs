@@ -28,7 +28,7 @@ public static class Play
     public static void StartLevel(int seed = 1)
     {
         Start(seed);
-        Run("click NewGame", "wait 1", "press Jump", "wait 0.1");
+        Run("click NewGame", "wait 5", "press Jump", "wait 0.1");
         Assert.Equal("Level", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Clear();
     }

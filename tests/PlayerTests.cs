@@ -121,6 +121,9 @@ public class PlayerTests
             Assert.True(Active("GameOverMenu"));
             Assert.Equal(0, Time.timeScale);
             Assert.True(Cursor.visible);
+            Play.Run("press Escape", "wait 0.1");
+            Assert.Equal(0, Time.timeScale);
+            Assert.False(Active("PauseMenu"));
             Play.Run("click " + button);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(button == "Retry" ? "Loading" : "MainMenu", SceneManager.GetActiveScene().name);
@@ -152,6 +155,43 @@ public class PlayerTests
     }
 
     [Fact]
+    public void NothingGivesControlBackWhileHurtStunnedOrAtTheLevelsEnd()
+    {
+        bool Control() => Play.Field<System.Delegate>(P, "states") != null;
+        // A hit during a dash or a combo keeps its half-second stagger.
+        foreach (var action in new[] { "Jump", "Fire1" })
+        {
+            Play.StartLevel();
+            Play.Run("press " + action, "wait 0.1");
+            P.TakeDamage(10);
+            Play.Run("wait 0.4");
+            Assert.False(Control());
+            Play.Run("wait 0.2");
+            Assert.True(Control());
+        }
+        // A stun during the stagger outlasts it, and Escape twice does not end it.
+        P.TakeDamage(10);
+        Play.Run("wait 0.1");
+        P.Stun(1);
+        Play.Run("wait 0.5", "press Escape", "wait 0.1", "press Escape", "wait 0.1");
+        Assert.False(Control());
+        Play.Run("wait 0.5");
+        Assert.True(Control());
+        // A stun during the Light Blast cast outlasts the cast.
+        Play.Run("press Fire2", "wait 0.1");
+        P.Stun(1);
+        Play.Run("wait 0.6");
+        Assert.False(Control());
+        Play.Run("wait 0.5");
+        Assert.True(Control());
+        // At the level's end neither the combo's end nor Escape twice gives control back.
+        Play.Run("press Fire1", "wait 0.1");
+        P.LevelCompleted();
+        Play.Run("wait 1", "press Escape", "wait 0.1", "press Escape", "wait 0.1");
+        Assert.False(Control());
+    }
+
+    [Fact]
     public void LoadGameRestoresTheSavedLevel()
     {
         Play.StartLevel();
@@ -159,7 +199,7 @@ public class PlayerTests
         P.TakeDamage(30);
         Play.Get<Door>("Door").open = true;
         Play.Teleport("Warrior", new Vector3(3, 0, 20));
-        Play.Run("press Escape", "wait 0.1", "click Save", "click MainMenu", "click LoadGame", "wait 1", "press Jump", "wait 0.1");
+        Play.Run("press Escape", "wait 0.1", "click Save", "click MainMenu", "click LoadGame", "wait 5", "press Jump", "wait 0.1");
         Assert.Equal("Level", SceneManager.GetActiveScene().name);
         Assert.Equal(70, P.health);
         Assert.Equal(new Vector3(0, 0, 1.7f), P.transform.position);

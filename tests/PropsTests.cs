@@ -108,7 +108,7 @@ public class PropsTests
         int heal = Object.FindObjectsOfType<HealPotion>().Count(p => p.name == "HealPotion(Clone)");
         int ammo = Object.FindObjectsOfType<SkillAmmo>().Count(p => p.name == "LightBlastAmmo(Clone)");
         Assert.Equal(200, heal + ammo);
-        Assert.InRange(heal, 35, 75); // weights 10 and 30: 11 numbers in 41 pick the heal potion
+        Assert.InRange(heal, 35, 75); // weights 10 and 30: 10 numbers in 40 pick the heal potion
         Assert.True(ammo > heal * 3 / 2);
 
         Play.Run("wait 1");

@@ -70,7 +70,7 @@ public class Box : MonoBehaviour
         var percentageSum = auxItemPool.Sum(Item => Item.dropPercentage);
         var max = 0;
         // int Range excludes the maximum, so each item gets as many numbers as its weight.
-        int number = Random.Range(0, (int)percentageSum);
+        int number = Random.Range(0, percentageSum);
         for (int i = 0; i < auxItemPool.Count; i++)
         {
             max += auxItemPool[i].dropPercentage;

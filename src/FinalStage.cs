@@ -17,7 +17,7 @@ public class FinalStage : MonoBehaviour
             other.GetComponent<Character>().canSave = false;
 
             // Boss Appears with their animation
-            GameObject newEnemy = Instantiate(enemyBoss, transform.position, transform.rotation);
+            Instantiate(enemyBoss, transform.position, transform.rotation);
 
             // Play their animation and audio effect
             spike.GetComponent<Animation>().Play();

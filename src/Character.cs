@@ -359,7 +359,7 @@ public class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// This is not called in the shown code; an animation event has to supply a valid index into
+    /// Nothing in this class calls it; an animation event has to supply a valid index into
     /// hitBoxes.
     /// </summary>
     private void EnableHitBox(int hitBoxIndex)
@@ -551,7 +551,7 @@ public class Character : MonoBehaviour
         yield return new WaitForSeconds(skill1StartTime);
 
         // Instantiate as GameObject for using transform localposition property so we can check if it can be casted
-        GameObject spell = Instantiate(skill1, transform.position + skill1.transform.localPosition + transform.forward * 0.3f, transform.rotation);
+        Instantiate(skill1, transform.position + skill1.transform.localPosition + transform.forward * 0.3f, transform.rotation);
 
         // Decrease skill 1 ammo
         skill1Ammo--;

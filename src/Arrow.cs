@@ -10,8 +10,8 @@ public class Arrow : Bullet
     {
         base.Start();
         //Orientate the bullet to the Target
-        var rotation = new Vector3(Target.position.x, transform.position.y, Target.position.z);
-        transform.forward = (rotation - transform.position).normalized;
+        var targetPosition = new Vector3(Target.position.x, transform.position.y, Target.position.z);
+        transform.forward = (targetPosition - transform.position).normalized;
     }
     private void FixedUpdate()
     {

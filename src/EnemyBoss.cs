@@ -191,15 +191,15 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
         // Rolls 1 through the total. Example: weights 50, 30, 20 give a total of 100; a roll of 65
         // passes 50, lands within 80 and picks the second attack.
-        int percentagTemporal = Random.Range(1, percentageTotal + 1);
+        int percentageRoll = Random.Range(1, percentageTotal + 1);
 
-        int percentageAct2 = 0;
+        int percentageCumulative = 0;
 
         for (int i = 0; i < auxList.Count; i++)
         {
-            percentageAct2 = percentageAct2 + auxList[i].percentage;
+            percentageCumulative = percentageCumulative + auxList[i].percentage;
 
-            if (percentagTemporal <= percentageAct2)
+            if (percentageRoll <= percentageCumulative)
             {
                 numAtt = auxList[i].numberAttack;
                 radiusAttack = auxList[i].radiusAttack;
@@ -373,19 +373,19 @@ public class EnemyBoss : MonoBehaviour, IEnemyDamage
 
             // Rocks drop from fixed height posYRock around the player's horizontal position, not
             // the boss's.
-            GameObject cube = Instantiate(RockPrefab, RandomPointSpawn(Target.position, radiusRocksAttack, posYRock), RockPrefab.transform.rotation);
+            GameObject rock = Instantiate(RockPrefab, RandomPointSpawn(Target.position, radiusRocksAttack, posYRock), RockPrefab.transform.rotation);
 
-            cube.GetComponent<ColliderObject>().damage = (damageRocks);
+            rock.GetComponent<ColliderObject>().damage = (damageRocks);
         }
 
         for (int j = 0; j < boxInstantiate; j++)
         {
 
 
-            GameObject prueba = Instantiate(BoxPrefab, RandomPointSpawn(Target.position, radiusRocksAttack, posYRock), BoxPrefab.transform.rotation);
+            GameObject box = Instantiate(BoxPrefab, RandomPointSpawn(Target.position, radiusRocksAttack, posYRock), BoxPrefab.transform.rotation);
 
             // Boxes gain physics here, so BoxPrefab must not already have a Rigidbody.
-            prueba.AddComponent<Rigidbody>();
+            box.AddComponent<Rigidbody>();
         }
     }
 

@@ -151,10 +151,10 @@ public class EnemyMagician : Enemy
         // Blocks further attacks until the charm reports back through bulletDestroyed.
         bulletDestroyed = false;
 
-        GameObject bullet1 = Instantiate(BulletPrefab, pointInstantiate.position, BulletPrefab.transform.rotation);
+        GameObject bullet = Instantiate(BulletPrefab, pointInstantiate.position, BulletPrefab.transform.rotation);
 
-        bullet1.GetComponent<Charm>().damage = damage;
-        bullet1.GetComponent<Charm>().magician = gameObject;
+        bullet.GetComponent<Charm>().damage = damage;
+        bullet.GetComponent<Charm>().magician = gameObject;
 
 
 

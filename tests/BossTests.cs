@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Obj = UnityEngine.Object;
 
-/// <summary>Job 18: the final stage, the boss fight and the ending (job 19 then returns to MainMenu).</summary>
+/// <summary>The final stage, the boss fight and the ending (the credits then return to MainMenu).</summary>
 public class BossTests
 {
     static EnemyBoss Boss => Obj.FindObjectOfType<EnemyBoss>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
-/// <summary>Jobs 14-17 (warrior, shooter, magician, spawner) walked to from the Level's start.</summary>
+/// <summary>The warrior, shooter, magician and spawner, walked to from the Level's start.</summary>
 public class EnemyTests
 {
     static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);

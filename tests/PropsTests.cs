@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: pickups, breakable box, door switch and lava, walked into in the Level.</summary>
+/// <summary>Pickups, breakable box, door switch and lava, walked into in the Level.</summary>
 public class PropsTests
 {
     static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
